@@ -30,6 +30,7 @@ public class UIControl : MonoBehaviour {
 		Application.LoadLevel (1);
 		ScrollBackground.timeScroll = 0.5f;
 		ScoreManager.score = 0;
+		CharController.fireNotJump = false;
 	}
 	public void Exitgame() 
 	{
