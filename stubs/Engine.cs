@@ -99,8 +99,8 @@ namespace UnityEngine
         // Calls a message by name on a started behaviour of a live object, private ones too.
         internal static void Send(MonoBehaviour b, string message, params object[] args)
         {
-            var method = b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (method == null || !b.started || !Live(b))
+            var method = b.started && Live(b) ? b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+            if (method == null)
                 return;
             try
             {
