@@ -132,11 +132,12 @@ namespace UnityEngine
                     continue;
                 body.velocity.y -= 9.81f * Time.deltaTime;
                 g.transform.Translate(body.velocity * Time.deltaTime);
-                if (!boxes.Contains(g) || g.GetComponent<Collider2D>().isTrigger)
+                var box = g.GetComponent<Collider2D>();
+                if (box == null || box.isTrigger)
                     continue;
                 foreach (var wall in boxes.Where(o => !o.GetComponent<Collider2D>().isTrigger && o.GetComponent<Rigidbody2D>() == null && Overlap(g, o, 0)))
                 {
-                    float gap = (g.GetComponent<Collider2D>().size.y + wall.GetComponent<Collider2D>().size.y) / 2;
+                    float gap = (box.size.y + wall.GetComponent<Collider2D>().size.y) / 2;
                     float y = wall.transform.position.y;
                     g.transform.position.y = g.transform.position.y >= y ? y + gap : y - gap;
                     body.velocity.y = 0;
