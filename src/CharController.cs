@@ -14,8 +14,10 @@ public class CharController : MonoBehaviour
     Rigidbody2D rigbody;
     public static bool canJump = false;
     public bool die;
+    bool endgameStarted;
     public bool hitBoom;
     public bool fastfly;
+    int fastflyCount;
     public static bool notJump;
     public static bool fireNotJump;
     SkeletonAnimation skeletonAni;
@@ -31,6 +33,7 @@ public class CharController : MonoBehaviour
     public GameObject panelEndgame;
     public GameObject theShield;
     public bool checkShield;
+    int shieldCount;
     public GameObject PanelHitEnemy;
 
     public string fastflyAnimation = "fastfly";
@@ -46,6 +49,7 @@ public class CharController : MonoBehaviour
         rigbody = GetComponent<Rigidbody2D>();
         skeletonAni = GetComponent<SkeletonAnimation>();
         PointMana = 50;
+        ItemController.speed = 2;
         Time.timeScale = 1;
     }
 
@@ -131,8 +135,8 @@ public class CharController : MonoBehaviour
             theShield.SetActive(true);
             Destroy(coll.gameObject);
             checkShield = true;
-            // Each shield pickup starts its own 7-second timer, so an older timer can end a newer
-            // shield early.
+            // Each shield pickup starts its own 7-second timer; only the newest one ends the shield.
+            shieldCount++;
             StartCoroutine(EndShield(7));
         }
 
@@ -152,7 +156,8 @@ public class CharController : MonoBehaviour
             fastfly = true;
             // The 15 to 18 second timers count 3, 2, 1, 0 once per second. EndFastSpeed then fires
             // at 19 seconds. A second speed pickup during a boost stacks another full set of
-            // timers.
+            // timers; only the newest EndFastSpeed ends the boost.
+            fastflyCount++;
             panelTextCd.SetActive(true);
             if (fastfly)
             {
@@ -182,8 +187,8 @@ public class CharController : MonoBehaviour
     {
         if ((coco.gameObject.tag == "Ground") && (die))
         {
-            // This fires on every physics step while the dead player rests on Ground, so Endgame
-            // can start many times.
+            // This fires on every physics step while the dead player rests on Ground; Endgame
+            // runs only once.
             StartCoroutine(Endgame(0.6f));
         }
     }
@@ -290,12 +295,17 @@ public class CharController : MonoBehaviour
     IEnumerator EndShield(float t)
     {
         yield return new WaitForSeconds(t);
+        if (--shieldCount > 0)
+            yield break;
         checkShield = false;
         theShield.SetActive(false);
     }
 
     IEnumerator Endgame(float t)
     {
+        if (endgameStarted)
+            yield break;
+        endgameStarted = true;
         yield return new WaitForSeconds(t);
         panelEndgame.SetActive(true);
         // This looks up the object by name at call time and throws if no active object is named
@@ -339,13 +349,16 @@ public class CharController : MonoBehaviour
     IEnumerator EndFastSpeed(float k)
     {
         yield return new WaitForSeconds(k);
+        if (--fastflyCount > 0)
+            yield break;
         ItemController.speed = 2;
         panelTextCd.SetActive(false);
         txttime.text = string.Empty;
         ScoreManager.pointTime = 10;
         fastfly = false;
 
-        // Both checks can apply; when both do, run overrides fly because it is set last.
+        // canJump was kept true in the air during the boost; it follows the ground again.
+        canJump = isRunning;
         if (!canJump)
             SetAnimation(flyAnimation, true);
         if (isRunning)

@@ -31,7 +31,7 @@ public class ScoreManager : MonoBehaviour
         timer --;
         }
         txtScore.text=score+" M";
-        if(score % 500 == 0 && score >0)
+        if(score % 500 == 0 && score >0 && !panelPb.activeSelf)
         {
             timeCheck = score;
             panelPb.SetActive(true);

@@ -22,6 +22,8 @@ public class UIControllers : MonoBehaviour {
 		}
 	}
 	public void PauseGame () {
+		// A pause or resume still pending from the last press must not act on this one.
+		StopAllCoroutines();
 		panelPause.SetActive(true);
 		panelPause.GetComponent<Animator>().SetBool("change",true);
 		// The panel animation plays for 0.85 s before time stops.
@@ -31,6 +33,7 @@ public class UIControllers : MonoBehaviour {
 		// Time restarts first because WaitForSeconds counts scaled time and would never finish at
 		// timeScale 0.
 		Time.timeScale = 1f;
+		StopAllCoroutines();
 		panelPause.GetComponent<Animator>().SetBool("back",true);
 		StartCoroutine(backgame(0.5f));
 	}

@@ -79,6 +79,9 @@ namespace UnityEngine
                 routines.Add(r);
         }
 
+        // Invokes are coroutines here, so they stop too.
+        internal static void Stop(MonoBehaviour owner) => routines.RemoveAll(r => r.owner == owner);
+
         // Runs the coroutine to its next yield; false when it has ended.
         static bool Step(Routine r)
         {

@@ -82,6 +82,8 @@ namespace UnityEngine
         // Runs the coroutine up to its first yield at once; the frames run the rest.
         public void StartCoroutine(IEnumerator routine) => Engine.Run(this, routine);
 
+        public void StopAllCoroutines() => Engine.Stop(this);
+
         public void Invoke(string methodName, float time) => StartCoroutine(Calls(methodName, time, -1));
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) => StartCoroutine(Calls(methodName, time, repeatRate));

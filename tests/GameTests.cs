@@ -145,10 +145,13 @@ public class GameTests
         Assert.Equal("die", Animation);
         Assert.Equal(0, ScrollBackground.timeScroll);
         Assert.Equal("3", Text("Life"));
+        var output = new StringWriter();
+        System.Console.SetOut(output);
         Play("hold 2");
         Assert.Equal(-3.5f, Y, 2);
         Assert.Equal("0", Text("Life"));
         Assert.True(Shows("Panel", "isDisplayed"));
+        Assert.Single(Regex.Matches(output.ToString(), "ad:"));
     }
 
     [Fact]
@@ -267,6 +270,11 @@ public class GameTests
         Assert.True(Shows("PanelPause", "back"));
         Play("wait 0.6");
         Assert.Null(Find("PanelPause"));
+        Play("click PauseGame", "wait 0.3", "click ReSume", "wait 1");
+        Assert.Equal(1, Time.timeScale);
+        Play("click PauseGame", "wait 0.9", "click ReSume", "wait 0.2", "click PauseGame", "wait 0.9");
+        Assert.Equal(0, Time.timeScale);
+        Assert.NotNull(Find("PanelPause"));
     }
 
     [Fact]
@@ -285,6 +293,8 @@ public class GameTests
         Assert.Equal("Menu", Application.loadedLevelName);
         Play("click Loadgame", "wait 0.5", "hold 0.5");
         Assert.Equal("fly", Animation);
+        Play("wait 2", "spawn speed -4 -3.5", "wait 1.5", "click PauseGame", "click Replay", "wait 0.1");
+        Assert.Equal(2, ItemController.speed);
     }
 
     [Fact]
