@@ -183,9 +183,9 @@ public class CharController : MonoBehaviour
         }
     }
 
-    private void OnCollisionStay2D(Collision2D coco)
+    private void OnCollisionStay2D(Collision2D coll)
     {
-        if ((coco.gameObject.tag == "Ground") && (die))
+        if ((coll.gameObject.tag == "Ground") && (die))
         {
             // This fires on every physics step while the dead player rests on Ground; Endgame
             // runs only once.
