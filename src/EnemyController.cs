@@ -30,7 +30,7 @@ public class EnemyController : MonoBehaviour
             // The death effect spawns at the position read after Destroy, which is still valid
             // this frame, and is removed after 1 s.
             Destroy(this.gameObject);
-            GameObject clone = Instantiate(Enemy1Die, transform.position, Quaternion.identity) as GameObject;
+            GameObject clone = Instantiate(Enemy1Die, transform.position, Quaternion.identity);
             Destroy(clone, 1f);
         }
     }

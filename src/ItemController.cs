@@ -31,7 +31,7 @@ public class ItemController : MonoBehaviour
         {
             // The item itself is not destroyed here; CharController destroys pickups on the same
             // collision.
-            GameObject clone = Instantiate(Eff, transform.position, Quaternion.identity) as GameObject;
+            GameObject clone = Instantiate(Eff, transform.position, Quaternion.identity);
             Destroy(clone, 2f);
         }
     }
