@@ -310,8 +310,7 @@ public class CharController : MonoBehaviour
         panelEndgame.SetActive(true);
         // This looks up the object by name at call time and throws if no active object is named
         // "Panel".
-        GameObject clone = GameObject.Find("Panel");
-        clone.GetComponent<Animator>().SetBool("isDisplayed", true);
+        GameObject.Find("Panel").GetComponent<Animator>().SetBool("isDisplayed", true);
         cls_public.ShowAdmodFull();
     }
 
@@ -319,8 +318,7 @@ public class CharController : MonoBehaviour
     {
         yield return new WaitForSeconds(t);
         txttime.text = "3";
-        GameObject clone = GameObject.Find("paneltext");
-        clone.GetComponent<Animator>().SetBool("change", true);
+        GameObject.Find("paneltext").GetComponent<Animator>().SetBool("change", true);
     }
     IEnumerator Timeto2(float t)
     {
