@@ -85,7 +85,7 @@ public class CharController : MonoBehaviour
         }        
         // This overwrites the "0" set above every frame; after the clamp the value already prints
         // as 0.
-        txtmana.text = string.Empty + PointMana;
+        txtmana.text = PointMana.ToString();
 
         if (Input.GetMouseButton(0) && (!fireNotJump) && (!notJump) && (HeartManager.life > 0))
         {

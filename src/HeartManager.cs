@@ -17,7 +17,7 @@ public class HeartManager : MonoBehaviour
     void Update()
     {        
         // Negative life values are shown as "0" by the check below.
-        txtlife.text = string.Empty + life;
+        txtlife.text = life.ToString();
         if(life <= 0)
         {
             txtlife.text = "0";
